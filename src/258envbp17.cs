@@ -1,0 +1,497 @@
+using System;
+using System.Linq;
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+using System.Windows.Media;
+using System.Windows.Media.Effects;
+using System.Windows.Media.Imaging;
+
+using System.IO;
+using System.Windows.Controls.Primitives;
+using System.Windows.Threading;
+
+namespace rEASYze
+{
+    /// <summary>
+    /// Settings for one caption or image label at one position of the picture.
+    /// </summary>
+    public class BeschriftungsBild
+    {
+        public enum Position
+        {
+            LinksOben,
+            RechtsOben,
+            LinksUnten,
+            RechtsUnten,
+            Mitte
+        }
+
+        public int TextScale { get; set; }
+        public string Text { get; set; }
+        public Brush Farbe { get; set; }
+        public Typeface SchriftArt { get; set; }
+        public ImageSource BildSource { get; set; }
+        public int ProzentBild { get; set; }
+        public int Abstand_Prozent { get; set; }
+        public double OpacityBild { get; set; }
+        public double Opacity_BG_text { get; set; }
+        public Brush Farbe_BG_Text { get; set; }
+
+        public bool ShowBeschriftung { get; set; }
+        public bool Show_BeschriftungsGRID { get; set; }
+        public Position Text_Position { get; set; }
+
+        public BeschriftungsBild()
+        {
+            Zurücksetzen();
+        }
+
+        /// <summary>
+        /// Scales the label image so its longer side becomes ProzentBild percent of OriginalWith,
+        /// keeping the aspect ratio. Example: width 1000, ProzentBild 40, image 200x100 gives
+        /// 400/200 = 2, so 400x200. BildSource must not be null.
+        /// </summary>
+        public System.Drawing.Size GetImageSize(int OriginalWith)
+        {
+            double prozent = (OriginalWith / 100.0) * ProzentBild;
+
+            double size = (BildSource.Width > BildSource.Height) ? prozent / BildSource.Width : prozent / BildSource.Height;
+
+            double filter_widh = BildSource.Width * size;
+            double filter_height = BildSource.Height * size;
+
+            // Truncates toward zero, so sizes can be one pixel smaller than the exact value.
+            return new System.Drawing.Size((int)filter_widh, (int)filter_height);
+        }
+
+        /// <summary>
+        /// Restores the defaults; Text_Position is not reset and keeps its current value.
+        /// </summary>
+        public void Zurücksetzen()
+        {
+            Text = string.Empty;
+            Farbe = Brushes.White;
+            Farbe_BG_Text = Brushes.Gray;
+            SchriftArt = new Typeface("Arial");
+            TextScale = 40;
+
+            ProzentBild = 40;
+            OpacityBild = 1.0;
+
+            Opacity_BG_text = 0.05;
+            Abstand_Prozent = 2;
+
+            BildSource = null;
+
+            ShowBeschriftung = false;
+            Show_BeschriftungsGRID = false;
+        }
+
+        public void Load(BeschriftungsBild_Save besch)
+        {
+            TextScale = besch.TextScale;
+
+            Text = besch.Text;
+
+            // ConvertFromString throws on an invalid or null colour string, which leaves this
+            // object partly loaded.
+            SolidColorBrush Text_brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(besch.Farbe));
+            // Freezing makes the brush read-only and usable from other threads.
+            Text_brush.Freeze();
+            Farbe = Text_brush;
+
+            SolidColorBrush BG_Text_brush = new SolidColorBrush((Color)ColorConverter.ConvertFromString(besch.Farbe_BG_Text));
+            BG_Text_brush.Freeze();
+            Farbe_BG_Text = BG_Text_brush;
+            SchriftArt = new Typeface(besch.SchriftArt);
+            BildSource = ImageSourceFromByte(besch.BildSource);
+            ProzentBild = besch.ProzentBild;
+            Abstand_Prozent = besch.Abstand_Prozent;
+            OpacityBild = besch.OpacityBild;
+            Opacity_BG_text = besch.Opacity_BG_Text;
+
+            ShowBeschriftung = besch.ShowBeschriftung;
+            Show_BeschriftungsGRID = besch.Show_BeschriftungsGRID;
+            Text_Position = (Position)besch.Text_Position;
+        }
+
+        private BitmapImage ImageSourceFromByte(byte[] source)
+        {
+            if (source == null)
+            {
+                return null;
+            }
+            else
+            {
+                // OnLoad reads the whole stream during EndInit, which is why the stream can be
+                // closed right after.
+                MemoryStream mem = new MemoryStream(source);
+                BitmapImage image = new BitmapImage();
+                image.BeginInit();
+                image.CacheOption = BitmapCacheOption.OnLoad;
+                image.StreamSource = mem;
+                image.EndInit();
+                // Frozen so the image can be shared across threads, for example during batch
+                // saving.
+                image.Freeze();
+                mem.Close();
+                return image;
+            }
+        }
+    }
+
+    /// <summary>
+    /// Stores the label settings in plain serializable form: brushes as colour strings, the
+    /// typeface as a family name and the image as PNG bytes.
+    /// </summary>
+    [Serializable]
+    public class BeschriftungsBild_Save
+    {
+        /// <summary>
+        /// The order of these members must match BeschriftungsBild.Position, because values are
+        /// cast between the two enums by number.
+        /// </summary>
+        public enum Position
+        {
+            LinksOben,
+            RechtsOben,
+            LinksUnten,
+            RechtsUnten,
+            Mitte
+        }
+
+        public int TextScale { get; set; }
+        public string Text { get; set; }
+        public string Farbe { get; set; }
+        public string SchriftArt { get; set; }
+        public byte[] BildSource { get; set; }
+        public int ProzentBild { get; set; }
+        public int Abstand_Prozent { get; set; }
+        public double Opacity_BG_Text { get; set; }
+        public string Farbe_BG_Text { get; set; }
+        public double OpacityBild { get; set; }
+        public bool ShowBeschriftung { get; set; }
+        public bool Show_BeschriftungsGRID { get; set; }
+        public Position Text_Position { get; set; }
+
+        public BeschriftungsBild_Save(BeschriftungsBild besch)
+        {
+            TextScale = besch.TextScale;
+
+            Text = besch.Text;
+            // Brush.ToString gives a colour string such as "#FFFFFFFF" for a solid brush, which
+            // Load parses back with ColorConverter.
+            Farbe = besch.Farbe.ToString();
+            // Only the family name is kept; style, weight and stretch of the typeface are not
+            // saved.
+            SchriftArt = besch.SchriftArt.FontFamily.ToString();
+            BildSource = ImageToByteArray(besch.BildSource);
+
+            ProzentBild = besch.ProzentBild;
+            Abstand_Prozent = besch.Abstand_Prozent;
+
+            OpacityBild = besch.OpacityBild;
+            Opacity_BG_Text = besch.Opacity_BG_text;
+            Farbe_BG_Text = besch.Farbe_BG_Text.ToString();
+
+            ShowBeschriftung = besch.ShowBeschriftung;
+            Show_BeschriftungsGRID = besch.Show_BeschriftungsGRID;
+            // Cast by underlying number, which only works while both enums list the positions in
+            // the same order.
+            Text_Position = (Position)besch.Text_Position;
+        }
+
+        /// <summary>
+        /// Returns null when there is no image or it is not a BitmapSource; Load turns null back
+        /// into no image.
+        /// </summary>
+        private byte[] ImageToByteArray(ImageSource source)
+        {
+            byte[] data = null;
+            BitmapSource cur = source as BitmapSource;
+            PngBitmapEncoder png = new PngBitmapEncoder();
+            if (cur != null)
+            {
+                // Encoding as PNG keeps an alpha channel, so transparent labels survive a save and
+                // load.
+                png.Frames.Add(BitmapFrame.Create(cur));
+                using (MemoryStream Stream = new MemoryStream())
+                {
+                    png.Save(Stream);
+                    data = Stream.ToArray();
+                }
+                return data;
+            }
+            return null;
+        }
+    }
+
+    [Serializable]
+    class Beschriftung_Save
+    {
+        public BeschriftungsBild_Save Links_Oben { get; set; }
+        public BeschriftungsBild_Save Rechts_Oben { get; set; }
+
+        public BeschriftungsBild_Save Links_Unten { get; set; }
+        public BeschriftungsBild_Save Rechts_Unten { get; set; }
+
+        public BeschriftungsBild_Save Mitte { get; set; }
+
+        /// <summary>
+        /// Errors while writing are swallowed, so a failed save gives no sign to the caller and may
+        /// leave a truncated file behind.
+        /// </summary>
+        public void Serialize(string patch)
+        {
+            try
+            {
+                FileStream writer = new FileStream(patch, FileMode.Create, FileAccess.Write);
+                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                bf.Serialize(writer, this);
+                writer.Close();
+            }
+            catch (Exception e) 
+            { 
+            }
+        }
+
+        public Beschriftung_Save Deserialize(string patch)
+        {
+            // Any failure, including a missing file, a wrong format or a rejected type, ends in a
+            // null return, so callers must check for null.
+            try
+            {
+                FileStream reader = new FileStream(patch, FileMode.Open, FileAccess.Read);
+                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter fs = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                // The binder must be set before Deserialize; without it the formatter would
+                // instantiate whatever types the file names.
+                fs.Binder = new SaveTypeBinder();
+                var Besch = (Beschriftung_Save)fs.Deserialize(reader);
+                reader.Close();
+                return Besch;
+            }
+            catch (Exception e)
+            {
+            }
+            return null;
+        }
+
+        private sealed class SaveTypeBinder : System.Runtime.Serialization.SerializationBinder
+        {
+            public override Type BindToType(string assemblyName, string typeName)
+            {
+                // Only these three types are resolved; any other type name in the stream throws,
+                // so adding a serializable member of a new type to the save classes requires
+                // adding that type here too, or loading fails.
+                Type[] allowed = { typeof(Beschriftung_Save), typeof(BeschriftungsBild_Save), typeof(BeschriftungsBild_Save.Position) };
+                foreach (Type t in allowed)
+                {
+                    // Matching is on the full type name alone, ignoring the assembly name, so
+                    // files keep loading after the assembly identity changes.
+                    if (t.FullName == typeName)
+                    {
+                        return t;
+                    }
+                }
+                throw new System.Runtime.Serialization.SerializationException("Unexpected type: " + typeName);
+            }
+        }
+    }
+
+    /// <summary>
+    /// Grid used as a button: it dims to half opacity while the mouse is over it and returns to
+    /// full opacity when the mouse leaves.
+    /// </summary>
+    class ButtonGrid : Grid
+    {
+        public ButtonGrid()
+        {
+            this.MouseMove += ButtonGrid_MouseMove;
+            this.MouseLeave += ButtonGrid_MouseLeave;
+
+            RenderOptions.SetBitmapScalingMode(this, BitmapScalingMode.HighQuality);
+            this.SnapsToDevicePixels = true;
+            this.UseLayoutRounding = true;
+        }
+
+        void ButtonGrid_MouseLeave(object sender, MouseEventArgs e)
+        {
+            this.Opacity = 1.0;
+        }
+
+        void ButtonGrid_MouseMove(object sender, MouseEventArgs e)
+        {
+            this.Opacity = 0.5;
+        }
+    }
+
+    /// <summary>
+    /// Interaction logic for ColorSetting_Grid.xaml
+    /// </summary>
+    public partial class ColorSetting_Grid : UserControl
+    {
+        public bool IsSettingsAktive { get; set; }
+
+        public ColorSetting_Grid()
+        {
+            this.InitializeComponent();
+            IsSettingsAktive = false;
+
+            Control_Brightness.MouseDown += Control_Brightness_MouseDown;
+            Control_Contrast.MouseDown += Control_Contrast_MouseDown;
+            Control_Saturation.MouseDown += Control_Saturation_MouseDown;
+            Control_Red.MouseDown += Control_Red_MouseDown;
+            Control_Green.MouseDown += Control_Green_MouseDown;
+            Control_Blue.MouseDown += Control_Blue_MouseDown;
+
+            Zurücksetzen();
+        }
+       
+        public void Show_Control(bool show)
+        {
+            if (show)
+            {
+                this.Visibility = System.Windows.Visibility.Visible;
+            }
+            else
+            {
+                this.Visibility = System.Windows.Visibility.Hidden;
+            }
+        }
+
+        /// <summary>
+        /// The value is read on mouse down, so the filter takes what the control reports at the
+        /// moment of the click.
+        /// </summary>
+        void Control_Blue_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            GetFilter.Blue_Value = (float)Control_Blue.Get_Value();
+            Update_ColorImage();
+        }
+
+        void Control_Green_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            GetFilter.Green_Value = (float)Control_Green.Get_Value();
+            Update_ColorImage();
+        }
+
+        void Control_Red_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            GetFilter.Red_Value = (float)Control_Red.Get_Value();
+            Update_ColorImage();
+        }
+
+        void Control_Saturation_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            GetFilter.Saturation_Value = (float)Control_Saturation.Get_Value();
+            Update_ColorImage();
+        }
+
+        void Control_Contrast_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            GetFilter.Contrast_Value = (float)Control_Contrast.Get_Value();
+            Update_ColorImage();
+        }
+
+        void Control_Brightness_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            GetFilter.Brightness_Value = (float)Control_Brightness.Get_Value();
+            Update_ColorImage();
+        }
+
+        /// <summary>
+        /// Does nothing unless a preview image exists and the colour control is the one on display,
+        /// so hidden changes do not trigger a render.
+        /// </summary>
+        public void Update_ColorImage()
+        {
+            if (Einstellungen.AktivePreviewImage == null)
+            {
+                return;
+            }
+            if (Einstellungen.Aktive_Show_Control != Einstellungen.Aktive_Control.Color_Settings_Control)
+            {
+                return;
+            }
+
+            // A value of 1.0 means no change, so colour settings count as active only when at
+            // least one value differs from 1.0.
+            if (GetFilter.Brightness_Value != 1.0f || GetFilter.Contrast_Value != 1.0f || GetFilter.Saturation_Value != 1.0f ||
+               GetFilter.Red_Value != 1.0f || GetFilter.Green_Value != 1.0f || GetFilter.Blue_Value != 1.0f)
+            {
+                Einstellungen.Show_Color_Settings = true;
+            }
+            else
+            {
+                Einstellungen.Show_Color_Settings = false;
+            }
+
+            // The preview must be rebuilt before its image is assigned, or the old picture would
+            // be shown.
+            Einstellungen.AktivePreviewImage.Update_Live_Preview_Image();
+
+            Aktive_Image.Source = Einstellungen.AktivePreviewImage.Preview_Image;
+        }
+
+        public void Set_Aktive_Image()
+        {
+            if (Einstellungen.AktivePreviewImage == null)
+            {
+                return;
+            }
+            Update_ColorImage();
+        }
+
+        private void btn_Zurücksetzen_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            Zurücksetzen();
+        }
+
+        #region "Zurücksetzen"
+
+        /// <summary>
+        /// The filter is reset before the sliders and the preview is refreshed last, so it is drawn
+        /// with the default values.
+        /// </summary>
+        public void Zurücksetzen()
+        {
+            #region " Filtereinstellungen "
+
+            GetFilter.Zurücksetzen();
+
+            #endregion
+
+            #region " Controls Zurücksetzen "
+
+            Control_Brightness.Zurücksetzen();
+            Control_Contrast.Zurücksetzen();
+            Control_Saturation.Zurücksetzen();
+
+            Control_Red.Zurücksetzen();
+            Control_Green.Zurücksetzen();
+            Control_Blue.Zurücksetzen();
+
+            #endregion
+
+            Einstellungen.Show_Color_Settings = false ;
+            Update_ColorImage();
+        }
+
+        public void RemoveImage()
+        {
+            Aktive_Image.Source = null;
+        }
+
+        #endregion
+
+        private void btn_Anzeige_MouseDown(object sender, MouseButtonEventArgs e)
+        {
+            if (Einstellungen.AktivePreviewImage == null)
+            {
+                return;
+            }
+            Save_Images.Show_rEASYze_Single_Preview();
+        }
+    }
+}
