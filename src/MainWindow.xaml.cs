@@ -1492,6 +1492,8 @@ namespace rEASYze
 
             Einstellungen.Quick_Save = false;
             Einstellungen.Normal_Save = true;
+            // Normaler Export in das gewählte Zielverzeichnis
+            Einstellungen.Save_Folder = Einstellungen.Favorite_Folder;
             this.Start_Image_Export();
         }
 
