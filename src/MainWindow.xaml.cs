@@ -41,6 +41,9 @@ namespace rEASYze
             // Temp Verzeichnis erstellen
             Import_Helper.Create_Temp_Folder();
 
+            // Ordner für Beschriftungsprofile erstellen
+            System.IO.Directory.CreateDirectory(Einstellungen.Root_Labeling_Folder);
+
             // Verzeichnis setzen
             Einstellungen.Favorite_Folder = (Properties.Settings.Default.Verzeichnis_Patch != string.Empty) ? Properties.Settings.Default.Verzeichnis_Patch : System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures));
             this.lbl_Path.Content = Einstellungen.Favorite_Folder;
