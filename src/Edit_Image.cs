@@ -152,7 +152,7 @@ namespace rEASYze
             Preview_Size = Einstellungen.Aktive_Preview_Size;
 
             // Images smaller than the preview size in both directions are not enlarged.
-            if (W < Preview_Size && H < Preview_Size) Preview_Size = W; 
+            if (W < Preview_Size && H < Preview_Size) Preview_Size = Math.Max(W, H);
 
             // The longer side is fitted to Preview_Size. Example: 4000x3000 with size 400 gives
             // ratio 0.1, so 400x300.
