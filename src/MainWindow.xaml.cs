@@ -485,6 +485,9 @@ namespace rEASYze
         #region ########################  Verschiebung der Bilder im Preview ############################
         private void MainWindow_PreviewKeyDown(object sender, KeyEventArgs e)
         {
+            // Keys in a text box belong to the text, not to the image list
+            if (Keyboard.FocusedElement is TextBox) return;
+
             // No acces for Buttons while slider are off
             if (!this.ItemSlider.IsEnabled)
             {
