@@ -192,10 +192,15 @@ namespace rEASYze
         /// </summary>
         private static Font Get_Font(Graphics g, BeschriftungsBild beschriftung, string text, float textWidth, StringFormat format)
         {
-            using (Font probe = new Font(beschriftung.SchriftArt.FontFamily.ToString(), 100f, GraphicsUnit.Pixel))
+            // Der erste Stil, den die Schrift hat (manche gibt es nur kursiv); eine nicht
+            // installierte Schrift ersetzt GDI+ wie bisher.
+            string name = beschriftung.SchriftArt.FontFamily.ToString();
+            FontFamily familie = Array.Find(FontFamily.Families, f => f.Name == name);
+            FontStyle stil = (familie == null) ? FontStyle.Regular : Array.Find(new[] { FontStyle.Regular, FontStyle.Bold, FontStyle.Italic, FontStyle.Bold | FontStyle.Italic }, familie.IsStyleAvailable);
+            using (Font probe = new Font(name, 100f, stil, GraphicsUnit.Pixel))
             {
                 float probeWidth = g.MeasureString(text, probe, PointF.Empty, format).Width;
-                return new Font(probe.FontFamily, 100f * textWidth / probeWidth, GraphicsUnit.Pixel);
+                return new Font(probe.FontFamily, 100f * textWidth / probeWidth, stil, GraphicsUnit.Pixel);
             }
         }
 
