@@ -323,12 +323,12 @@ namespace rEASYze
             System.Windows.Forms.ColorDialog MyDialog = new System.Windows.Forms.ColorDialog();
             MyDialog.AllowFullOpen = true;
             MyDialog.FullOpen = true;
-            MyDialog.ShowDialog();
+            if (MyDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                return;
 
             try
             {
-                // The dialog result is not checked, so Cancel still applies the dialog's current
-                // colour. Errors while building the brush are swallowed.
+                // Only OK applies the colour. Errors while building the brush are swallowed.
                 Brush newBrush = new SolidColorBrush(System.Windows.Media.Color.FromArgb(MyDialog.Color.A, MyDialog.Color.R, MyDialog.Color.G, MyDialog.Color.B));
 
                 Farbe_BG_Text = newBrush;
@@ -385,7 +385,8 @@ namespace rEASYze
             System.Windows.Forms.ColorDialog MyDialog = new System.Windows.Forms.ColorDialog();
             MyDialog.AllowFullOpen = true;
             MyDialog.FullOpen = true;
-            MyDialog.ShowDialog();
+            if (MyDialog.ShowDialog() != System.Windows.Forms.DialogResult.OK)
+                return;
 
             try
             {
