@@ -449,6 +449,8 @@ namespace rEASYze
             if (Orig_Preview_Bitmap == null) { Create_Preview_Size_Image(); }
             else
             {
+                // Auto orientation decides from the requested size, not from the last render's.
+                Set_Final_Image_Size();
                 MemoryStream ms = new MemoryStream(Orig_Preview_Bitmap);
                 Edit_Bitmap = new System.Drawing.Bitmap(ms);
                 ms.Close();
