@@ -239,20 +239,14 @@ namespace rEASYze
         public BeschriftungsBild_Save Mitte { get; set; }
 
         /// <summary>
-        /// Errors while writing are swallowed, so a failed save gives no sign to the caller and may
-        /// leave a truncated file behind.
+        /// Errors while writing go on to the caller; the file is closed either way.
         /// </summary>
         public void Serialize(string patch)
         {
-            try
+            using (FileStream writer = new FileStream(patch, FileMode.Create, FileAccess.Write))
             {
-                FileStream writer = new FileStream(patch, FileMode.Create, FileAccess.Write);
                 System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
                 bf.Serialize(writer, this);
-                writer.Close();
-            }
-            catch (Exception e) 
-            { 
             }
         }
 
@@ -262,14 +256,15 @@ namespace rEASYze
             // null return, so callers must check for null.
             try
             {
-                FileStream reader = new FileStream(patch, FileMode.Open, FileAccess.Read);
-                System.Runtime.Serialization.Formatters.Binary.BinaryFormatter fs = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
-                // The binder must be set before Deserialize; without it the formatter would
-                // instantiate whatever types the file names.
-                fs.Binder = new SaveTypeBinder();
-                var Besch = (Beschriftung_Save)fs.Deserialize(reader);
-                reader.Close();
-                return Besch;
+                using (FileStream reader = new FileStream(patch, FileMode.Open, FileAccess.Read))
+                {
+                    System.Runtime.Serialization.Formatters.Binary.BinaryFormatter fs = new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+                    // The binder must be set before Deserialize; without it the formatter would
+                    // instantiate whatever types the file names.
+                    fs.Binder = new SaveTypeBinder();
+                    var Besch = (Beschriftung_Save)fs.Deserialize(reader);
+                    return Besch;
+                }
             }
             catch (Exception e)
             {

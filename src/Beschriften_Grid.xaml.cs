@@ -855,7 +855,15 @@ namespace rEASYze
             save.Rechts_Unten = new BeschriftungsBild_Save(Einstellungen.Rechts_Unten);
             save.Mitte = new BeschriftungsBild_Save(Einstellungen.Mitte);                       
 
-            save.Serialize(filename);
+            try
+            {
+                save.Serialize(filename);
+            }
+            catch (Exception ex)
+            {
+                MessageBox.Show(ex.Message);
+                return;
+            }
             
             lbl_Profil.Content = filename.ToString();
 
