@@ -680,11 +680,6 @@ namespace rEASYze
 
         public void Update_Beschriftung_Image()
         {
-            if (Einstellungen.AktivePreviewImage == null)
-            {
-                return;
-            }
-
             // Uebernehmen sets change_text to false while it pushes a stored slot into the
             // sliders, text box and colours. The resulting ValueChanged and TextChanged events
             // then stop here, so a half-loaded slot is never written back over the stored one.
@@ -696,6 +691,12 @@ namespace rEASYze
             // Text_Position, so the renderer always reads the latest edits from the Einstellungen
             // slots rather than from this control.
             Text_Uebergeben(Text_Position);
+
+            // Without a preview image the edits are kept in the slot, but nothing is drawn.
+            if (Einstellungen.AktivePreviewImage == null)
+            {
+                return;
+            }
 
             // Aktualisiert nur das Beschriftungsbild - Text und Logo
             Edit_Labeling.Update_Labeling();
