@@ -914,6 +914,7 @@ namespace rEASYze
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 
@@ -929,6 +930,8 @@ namespace rEASYze
             }
             catch (Exception ex)
             {
+                // A profile that fails to load is told; an empty selection is not.
+                if (box_Load_Labeling.SelectedItem != null) MessageBox.Show(ex.Message);
             }
         }
 
