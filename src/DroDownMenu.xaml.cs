@@ -98,9 +98,9 @@ namespace rEASYze
             lbl_StartText.Content = di.Beschreibung;
             AktiveText = di.Beschreibung;
             Aktive_Item = di;
-            // Only picking the last item counts as no change, because SetItems leaves the last
-            // added item as the default text; with 3 items, indices 0 and 1 set Changed.
-            if(STP_Items.Children.IndexOf(di) < STP_Items.Children.Count -1)
+            // Only picking the default counts as no change: the last item added by SetItems, or
+            // the one SetAktiveItem_By_Name chose.
+            if(di.Beschreibung != Standart)
             {
                 lbl_StartText.Foreground = Einstellungen.Aktive_Brush;
                 Changed = true;
