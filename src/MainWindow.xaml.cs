@@ -23,6 +23,8 @@ namespace rEASYze
         private BackgroundWorker worker_convert;
         private BackgroundWorker worker_load;
         private Boolean Abbrechen = false;
+        // Bilder, deren Export fehlschlug, mit ihrem Fehler
+        private List<string> Export_Fehler = new List<string>();
 
         public MainWindow()
         {
@@ -808,6 +810,13 @@ namespace rEASYze
         // Worker abgeschlossen
         private void worker_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
+            // Bilder nennen, deren Export fehlschlug
+            if (this.Export_Fehler.Count > 0)
+            {
+                MessageBox.Show(string.Join(Environment.NewLine, this.Export_Fehler));
+                this.Export_Fehler.Clear();
+            }
+
             // Quick Save hat keine Vorschau
             if (!Einstellungen.Show_Preview_Window)
             {
@@ -975,11 +984,10 @@ namespace rEASYze
                         break;
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    // Any exception while rendering one image ends the whole loop, so the images
-                    // after it are neither previewed nor saved and no error is shown.
-                    break;
+                    // The image is skipped and the others go on; the error is shown at the end.
+                    this.Export_Fehler.Add(Path.GetFileName(Einstellungen.Images_List[i].Image_Path) + ": " + ex.Message);
                 }
             }
         }
@@ -1007,9 +1015,9 @@ namespace rEASYze
                         break;
                     }
                 }
-                catch (Exception)
+                catch (Exception ex)
                 {
-                    break;
+                    this.Export_Fehler.Add(Path.GetFileName(Einstellungen.Images_List[i].Image_Path) + ": " + ex.Message);
                 }
             }
         }
