@@ -1216,8 +1216,8 @@ namespace rEASYze
         // Bilder Laden Art - Thread oder ? :)
         private void Bilder_Laden(List<String> Newfiles)
         {
-            // The index i is reported as progress even when files are skipped as duplicates or too
-            // small, so the counter can jump and the list count can end below Newfiles.Count.
+            // The count i + 1 is reported as progress even when files are skipped as duplicates or
+            // too small, so the counter can jump and the list count can end below Newfiles.Count.
             for (int i = 0; i < Newfiles.Count; i++)
             {
                 // Check double images on List
@@ -1236,7 +1236,7 @@ namespace rEASYze
                         Einstellungen.Images_List.Add(Image);
 
                         // Aktuellen Fortschritt an Form geben zum untersuchen und wiedergeben an visual Thread
-                        this.worker_load.ReportProgress(i);
+                        this.worker_load.ReportProgress(i + 1);
                         // The cancel flag is only checked after an image is accepted, so a run of
                         // rejected files cannot be interrupted until the next accepted one.
                         if (Abbrechen == true)
