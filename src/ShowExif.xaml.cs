@@ -48,7 +48,9 @@ namespace rEASYze
                 // denominator at byte 4.
                 uint BLeichtung_Z = BitConverter.ToUInt32(CamBelichtung.Value, 0);
                 uint BLeichtung_N = BitConverter.ToUInt32(CamBelichtung.Value, 4);
-                Cam_Belichtung = (BLeichtung_Z / BLeichtung_Z).ToString() + "/" + (BLeichtung_N / BLeichtung_Z).ToString() + " sec.";
+                // One second or longer is shown as seconds, e.g. 25 / 10 as "2.5 sec.".
+                Cam_Belichtung = BLeichtung_Z >= BLeichtung_N ? ((double)BLeichtung_Z / (double)BLeichtung_N).ToString() + " sec."
+                    : (BLeichtung_Z / BLeichtung_Z).ToString() + "/" + (BLeichtung_N / BLeichtung_Z).ToString() + " sec.";
                 PropertyItem CamBlende = Bilddatei.GetPropertyItem(0x829D);
                 uint Blende_Z = BitConverter.ToUInt32(CamBlende.Value, 0);
                 uint Blende_N = BitConverter.ToUInt32(CamBlende.Value, 4);
