@@ -72,7 +72,7 @@ namespace rEASYze
             // Channels run from 0 to 1 and results are clamped to that range.
             ColorMatrix colorMatrix = new ColorMatrix(new float[][] 
            {
-               new float[]{ 1f,  0f,  0f,  0f,  0f},
+               new float[]{-1f,  0f,  0f,  0f,  0f},
                new float[]{ 0f, -1f,  0f,  0f,  0f},
                new float[]{ 0f,  0f, -1f,  0f,  0f},
                new float[]{ 0f,  0f,  0f,  1f,  0f},

@@ -83,8 +83,8 @@ namespace rEASYze.Tests
             Assert_Pixel(165, 147, 114, Set_Filter(GetFilter.SepiaFilter()));
             // R + G + B - 1: 350 / 255 - 1 = 0.373, so 95 in every channel.
             Assert_Pixel(95, 95, 95, Set_Filter(GetFilter.BlackWhiteFilter()));
-            // Red is kept and lifted by 1, so it clips to full; green and blue are inverted.
-            Assert_Pixel(255, 155, 205, Set_Filter(GetFilter.InvertFilter()));
+            // 1 - x in every channel.
+            Assert_Pixel(55, 155, 205, Set_Filter(GetFilter.InvertFilter()));
             Assert_Pixel(55, 155, 205, Set_Filter(GetFilter.NegativeFilter()));
             // Red 287.6 - 12.2 - 0.8 - 7.65 clips; green -12.4 + 137.8 - 0.8 + 12.75; blue
             // -12.4 - 12.2 + 74.15 - 5.1.
