@@ -519,6 +519,8 @@ namespace rEASYze
         {
             MemoryStream ms = new MemoryStream();
             Edit_Bitmap.Save(ms, System.Drawing.Imaging.ImageFormat.Png);
+            // The decoder reads from the stream's position, which Save left at the end.
+            ms.Position = 0;
 
             Preview_Image = new BitmapImage();
             Preview_Image.BeginInit();

@@ -38,6 +38,7 @@ namespace rEASYze
             }
             MemoryStream ms= new MemoryStream();
             Save_Final_Image.Save(ms, ImageFormat.Png);
+            ms.Position = 0;
 
             BitmapImage b = new BitmapImage();
             b.BeginInit();
