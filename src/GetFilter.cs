@@ -361,8 +361,9 @@ namespace rEASYze
             PngBitmapEncoder encoder_png = new PngBitmapEncoder();
             encoder_png.Frames.Add(BitmapFrame.Create(origImage));
             encoder_png.Save(memoryStream_png);
+            memoryStream_png.Position = 0;
 
-            // create bitmap from the memoryStream
+            // create bitmap from the memoryStream; it stays open as long as the bitmap lives
             Bitmap drawingImage = new Bitmap(memoryStream_png);
 
             // Create a graphics instance from the Bitmap and set the aliasGraphics to hold Graphics from the Bitmap
@@ -384,10 +385,11 @@ namespace rEASYze
 
             // save the bitmap into a stream
             MemoryStream memoryStream_out = new MemoryStream();
-            memoryStream_png.Close();
             drawingImage.Save(memoryStream_out, ImageFormat.Png);
+            memoryStream_out.Position = 0;
             drawingImage.Dispose();
             drawingImage = null;
+            memoryStream_png.Close();
             
             // make a new BitmapImage
             BitmapImage bitmapImage = new BitmapImage();
