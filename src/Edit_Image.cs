@@ -416,8 +416,8 @@ namespace rEASYze
         {
             FileStream file = new FileStream(Image_Path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
             
+            // The file stays open until Bitmap_IN is released, as GDI+ may read it again.
             Bitmap Bitmap_IN = new Bitmap(file);
-            file.Close();
 
             double Scale = 1;
 
@@ -440,6 +440,7 @@ namespace rEASYze
 
             Bitmap_IN.Dispose();
             Bitmap_IN = null;
+            file.Close();
         }
 
         public void Update_Live_Preview_Image()
