@@ -342,13 +342,14 @@ namespace rEASYze
 
         private System.Windows.Size Get_Original_Size(string path)
         {
-            FileStream file = new FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read);
-
-            // With validateImageData false, only the dimensions are needed, so the file is not
-            // fully checked and decoded.
-            System.Drawing.Image img = System.Drawing.Image.FromStream(file, true, false);
-
-            file.Close();
+            System.Drawing.Image img;
+            // The file is closed also when it is no readable image.
+            using (FileStream file = new FileStream(path, System.IO.FileMode.Open, System.IO.FileAccess.Read))
+            {
+                // With validateImageData false, only the dimensions are needed, so the file is not
+                // fully checked and decoded.
+                img = System.Drawing.Image.FromStream(file, true, false);
+            }
 
             System.Windows.Size My_Size = new System.Windows.Size(img.Width, img.Height);
 
