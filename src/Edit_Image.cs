@@ -219,6 +219,7 @@ namespace rEASYze
                 g.Dispose();
             }
 
+            Edit_Bitmap.Dispose();
             Edit_Bitmap = Crop_Image;
         }
 
@@ -271,6 +272,7 @@ namespace rEASYze
 
                 g.Dispose();
             }
+            Edit_Bitmap.Dispose();
             Edit_Bitmap = Some_Image;
         }
 
@@ -325,6 +327,7 @@ namespace rEASYze
                 g.Dispose();
             }
 
+            Edit_Bitmap.Dispose();
             Edit_Bitmap = Some_Image;
             Filter.Dispose();
             Filter = null;
