@@ -298,6 +298,7 @@ namespace rEASYze
                 // is skipped.
                 if (GetFilter.Brightness_Value != 1)
                 {
+                    Filter.Dispose();
                     Filter = GetFilter.Brightness();
                     g.DrawImage(Some_Image, new System.Drawing.Rectangle(0, 0, Width, Hight),
                         0, 0, Width, Hight, GraphicsUnit.Pixel, Filter);
@@ -305,6 +306,7 @@ namespace rEASYze
 
                 if (GetFilter.Contrast_Value != 1)
                 {
+                    Filter.Dispose();
                     Filter = GetFilter.Contrast();
                     g.DrawImage(Some_Image, new System.Drawing.Rectangle(0, 0, Width, Hight),
                         0, 0, Width, Hight, GraphicsUnit.Pixel, Filter);
@@ -312,6 +314,7 @@ namespace rEASYze
 
                 if (GetFilter.Saturation_Value != 1)
                 {
+                    Filter.Dispose();
                     Filter = GetFilter.Saturation();
                     g.DrawImage(Some_Image, new System.Drawing.Rectangle(0, 0, Width, Hight),
                         0, 0, Width, Hight, GraphicsUnit.Pixel, Filter);
@@ -319,6 +322,7 @@ namespace rEASYze
 
                 if (GetFilter.Red_Value != 1 || GetFilter.Green_Value != 1 || GetFilter.Blue_Value != 1)
                 {
+                    Filter.Dispose();
                     Filter = GetFilter.Color();
                     g.DrawImage(Some_Image, new System.Drawing.Rectangle(0, 0, Width, Hight),
                         0, 0, Width, Hight, GraphicsUnit.Pixel, Filter);
