@@ -61,6 +61,9 @@ namespace rEASYze
 
         public void Freigeben()
         {
+            // Disposed, so the native memory of large images is freed at once.
+            if (Edit_Bitmap != null) Edit_Bitmap.Dispose();
+            if (Save_Bitmap_Image != null) Save_Bitmap_Image.Dispose();
             Edit_Bitmap = null;
             Save_Bitmap_Image = null;
             Preview_Image = null;
@@ -68,6 +71,8 @@ namespace rEASYze
 
         public void Clear()
         {
+            if (Save_Bitmap_Image != null) Save_Bitmap_Image.Dispose();
+            if (Edit_Bitmap != null) Edit_Bitmap.Dispose();
             Save_Bitmap_Image = null;
             Preview_Image = null;
             Edit_Bitmap = null;
