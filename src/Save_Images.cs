@@ -243,8 +243,8 @@ namespace rEASYze
         {
             try
             {
-                Bitmap Original_Image = new Bitmap(path);
-
+                // Disposed at the end, so the source file is not held open.
+                using (Bitmap Original_Image = new Bitmap(path))
                 for (int i = 0; i < Original_Image.PropertyItems.Count(); i++)
                 {
 
