@@ -138,22 +138,29 @@ namespace rEASYze
 
             // The print verb works on a file, so the preview is written as PNG to Temp_Image
             // first.
-            FileStream fileStream = new FileStream(Einstellungen.Temp_Image, FileMode.Create);
-            PngBitmapEncoder encoder3 = new PngBitmapEncoder();
-            encoder3.Frames.Add(BitmapFrame.Create(Save_Final_Preview_Image));
-            encoder3.Save(fileStream);
-            fileStream.Close();
+            using (FileStream fileStream = new FileStream(Einstellungen.Temp_Image, FileMode.Create))
+            {
+                PngBitmapEncoder encoder3 = new PngBitmapEncoder();
+                encoder3.Frames.Add(BitmapFrame.Create(Save_Final_Preview_Image));
+                encoder3.Save(fileStream);
+            }
 
             System.Diagnostics.Process p = new System.Diagnostics.Process();
             p.StartInfo.FileName = Einstellungen.Temp_Image;
             p.StartInfo.Verb = "Print";
 
             p.Start();
-            Einstellungen.AktivePreviewImage.Update_Live_Preview_Image();
-            Edit_Labeling.Update_Labeling();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                // Generate_Final_Preview released the live preview, so it is built again even
+                // after an error.
+                Einstellungen.AktivePreviewImage.Update_Live_Preview_Image();
+                Edit_Labeling.Update_Labeling();
             }
         }
 
@@ -163,19 +170,24 @@ namespace rEASYze
             {
             Generate_Final_Preview(Einstellungen.AktivePreviewImage);
 
-            FileStream fileStream = new FileStream(Einstellungen.Temp_Image, FileMode.Create);
-            PngBitmapEncoder encoder2 = new PngBitmapEncoder();
-            encoder2.Frames.Add(BitmapFrame.Create(Save_Final_Preview_Image));
-            encoder2.Save(fileStream);
-            fileStream.Close();
+            using (FileStream fileStream = new FileStream(Einstellungen.Temp_Image, FileMode.Create))
+            {
+                PngBitmapEncoder encoder2 = new PngBitmapEncoder();
+                encoder2.Frames.Add(BitmapFrame.Create(Save_Final_Preview_Image));
+                encoder2.Save(fileStream);
+            }
 
             // Opens Temp_Image with the shell's default viewer for PNG files.
             System.Diagnostics.Process.Start(Einstellungen.Temp_Image);
-            Einstellungen.AktivePreviewImage.Update_Live_Preview_Image();
-            Edit_Labeling.Update_Labeling();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                Einstellungen.AktivePreviewImage.Update_Live_Preview_Image();
+                Edit_Labeling.Update_Labeling();
             }
         }
 
@@ -185,12 +197,15 @@ namespace rEASYze
             {
             Generate_Final_Preview(Einstellungen.AktivePreviewImage);
             Clipboard.SetImage(Save_Final_Preview_Image);
-
-            Einstellungen.AktivePreviewImage.Update_Live_Preview_Image();
-            Edit_Labeling.Update_Labeling();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
+            }
+            finally
+            {
+                Einstellungen.AktivePreviewImage.Update_Live_Preview_Image();
+                Edit_Labeling.Update_Labeling();
             }
         }
 
