@@ -220,8 +220,9 @@ namespace rEASYze
             Einstellungen.AktivePreviewImage.Update_Live_Preview_Image();
             Edit_Labeling.Update_Labeling();
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                MessageBox.Show(ex.Message);
             }
         }
 
