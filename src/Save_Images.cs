@@ -121,6 +121,8 @@ namespace rEASYze
             Bitmap label = Edit_Labeling.Save_Bitmap_Labeling;
             Bitmap image = Aktive_Image.Save_Bitmap_Image;
 
+            // A composite from an earlier call, as in Single_Save, is freed before the new one.
+            if (Save_Final_Image != null) Save_Final_Image.Dispose();
             Save_Final_Image = new Bitmap(Aktive_Image.New_Size_Width, Aktive_Image.New_Size_Height);
             using (Graphics mygraphic = Graphics.FromImage(Save_Final_Image))
             {
