@@ -243,9 +243,9 @@ namespace rEASYze
             {
                 System.IO.Directory.CreateDirectory(System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "rEASYze_images"));
             }
-            // The date text follows the current culture, so its separators depend on system
-            // settings.
-            string SPfad = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "rEASYze_images", DateTime.Now.ToShortDateString() + " - " + Pfad);
+            // The date text follows the current culture; its slashes, which would make
+            // sub-folders, become dashes.
+            string SPfad = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.MyPictures), "rEASYze_images", DateTime.Now.ToShortDateString().Replace('/', '-') + " - " + Pfad);
 
             System.IO.Directory.CreateDirectory(SPfad);
             Einstellungen.Save_Folder = SPfad;
