@@ -83,8 +83,6 @@ namespace rEASYze
 
         public void Create_Mini_Preview()
         {
-            MemoryStream myStream = new MemoryStream();
-
             BitmapImage btImage = new BitmapImage();
            
             btImage.BeginInit();
@@ -98,8 +96,6 @@ namespace rEASYze
 
             Thumb_Image = new ImageBrush(btImage);
             Thumb_Image.Freeze();
-
-            myStream.Close();
 
             btImage = null;
         }
@@ -130,12 +126,12 @@ namespace rEASYze
                         if (New_Size_Width != 0)
                         {
                             double Skale_unit = (double)New_Size_Width / (double)Image_Original_Size.Width;
-                            New_Size_Height = (int)Math.Ceiling((double)(Image_Original_Size.Height * Skale_unit));
+                            New_Size_Height = (int)Math.Ceiling(Image_Original_Size.Height * Skale_unit);
                         }
                         else if (New_Size_Height != 0)
                         {
                             double Skale_unit = (double)New_Size_Height / (double)Image_Original_Size.Height;
-                            New_Size_Width = (int)Math.Ceiling((double)(Image_Original_Size.Width * Skale_unit));
+                            New_Size_Width = (int)Math.Ceiling(Image_Original_Size.Width * Skale_unit);
                         }
                     }
                 }
@@ -152,9 +148,7 @@ namespace rEASYze
 
             int W = (int)Image_Original_Size.Width;
             int H = (int)Image_Original_Size.Height;
-            int Preview_Size = 0;
-
-            Preview_Size = Einstellungen.Aktive_Preview_Size;
+            int Preview_Size = Einstellungen.Aktive_Preview_Size;
 
             // Images smaller than the preview size in both directions are not enlarged.
             if (W < Preview_Size && H < Preview_Size) Preview_Size = Math.Max(W, H);
@@ -169,7 +163,7 @@ namespace rEASYze
 
         public void Rotate_image()
         {
-            if ((int)Einstellungen.Rotation == 0 && !Einstellungen.AutoQuerFormat && !Einstellungen.AutoHochFormat) return;
+            if (Einstellungen.Rotation == System.Drawing.RotateFlipType.RotateNoneFlipNone && !Einstellungen.AutoQuerFormat && !Einstellungen.AutoHochFormat) return;
 
             // This writes into the shared Einstellungen.Rotation, so the chosen rotation stays
             // visible to later images. If both auto flags are set, the portrait check runs last
@@ -187,7 +181,7 @@ namespace rEASYze
             }
 
             
-            Edit_Bitmap.RotateFlip((Einstellungen.Rotation));
+            Edit_Bitmap.RotateFlip(Einstellungen.Rotation);
             
         }
 
@@ -198,10 +192,10 @@ namespace rEASYze
             if (Einstellungen.Cropped_Links == 0 && Einstellungen.Cropped_Rechts == 0
                 && Einstellungen.Cropped_Oben == 0 && Einstellungen.Cropped_Unten == 0) return;
 
-            int Left = (int)Einstellungen.Cropped_Links;
-            int Right = (int)Einstellungen.Cropped_Rechts;
-            int Top = (int)Einstellungen.Cropped_Oben;
-            int Bottom = (int)Einstellungen.Cropped_Unten;
+            int Left = Einstellungen.Cropped_Links;
+            int Right = Einstellungen.Cropped_Rechts;
+            int Top = Einstellungen.Cropped_Oben;
+            int Bottom = Einstellungen.Cropped_Unten;
 
             int BitWidth = Edit_Bitmap.Width;
             int BitHeight = Edit_Bitmap.Height;
