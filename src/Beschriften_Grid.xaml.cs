@@ -44,7 +44,7 @@ namespace rEASYze
             {
                 ListBoxItem item = new ListBoxItem();
                 item.Content = family.Name;
-                item.FontFamily = new System.Windows.Media.FontFamily(family.Name.ToString());
+                item.FontFamily = new System.Windows.Media.FontFamily(family.Name);
                 box_Schriften.Items.Add(item);
             }
 
@@ -252,7 +252,7 @@ namespace rEASYze
             {
                 // The bitmap is frozen so the same image source can be stored in the slot and
                 // handed to the renderer.
-                BitmapImage source = new BitmapImage(new Uri(ofd.FileName.ToString(), UriKind.RelativeOrAbsolute));
+                BitmapImage source = new BitmapImage(new Uri(ofd.FileName, UriKind.RelativeOrAbsolute));
                 source.Freeze();
                 Bild = source;
                 IMG_Preview.Source = source;
@@ -866,10 +866,10 @@ namespace rEASYze
                 return;
             }
             
-            lbl_Profil.Content = filename.ToString();
+            lbl_Profil.Content = filename;
 
             // Update Labeling_ComboBox
-            Einstellungen.Aktive_Labeling_Path = filename.ToString();
+            Einstellungen.Aktive_Labeling_Path = filename;
             // The combo list is rebuilt so the new file appears, and the just-saved profile is
             // reloaded from disk and selected.
             Load_Labeling_FromFile();
@@ -970,10 +970,10 @@ namespace rEASYze
                 Update_Beschriftung_Image();
             }            
 
-            lbl_Profil.Content = path.ToString();
+            lbl_Profil.Content = path;
 
             // Update Labeling ComboBox
-            Einstellungen.Aktive_Labeling_Path = path.ToString();
+            Einstellungen.Aktive_Labeling_Path = path;
 
             foreach (ListBoxItem it in box_Load_Labeling.Items)
             {

@@ -72,7 +72,7 @@ namespace rEASYze
                 DropDownItem item = STP_Items.Children[a] as DropDownItem;
                 // If several items share the name, the last match wins; with no match nothing
                 // changes.
-                if (item.Beschreibung.ToString() == name)
+                if (item.Beschreibung == name)
                 {
                     lbl_StartText.Content = item.Beschreibung;
                     lbl_StartText.HorizontalAlignment = item.Orientation;

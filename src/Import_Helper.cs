@@ -36,7 +36,7 @@ namespace rEASYze
             {
                 // Any exception stops the remaining files, but files already added stay in the
                 // list.
-                MessageBox.Show(ex.Message.ToString());
+                MessageBox.Show(ex.Message);
             }
         }
 

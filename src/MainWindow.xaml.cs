@@ -1540,7 +1540,7 @@ namespace rEASYze
             // Process input if the user clicked OK
             if (System.IO.Directory.Exists(DIo.SelectedPath))
             {
-                Einstellungen.Favorite_Folder = DIo.SelectedPath.ToString();
+                Einstellungen.Favorite_Folder = DIo.SelectedPath;
                 this.lbl_Path.Content = Einstellungen.Favorite_Folder;
             }
             else
@@ -1602,7 +1602,7 @@ namespace rEASYze
                     }
                 };
 
-                Einstellungen.New_Image_Name = this.txt_Rename.Text.ToString();
+                Einstellungen.New_Image_Name = this.txt_Rename.Text;
                 this.ItemSlider.Update_Name();
 
             }

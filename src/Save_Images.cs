@@ -308,7 +308,7 @@ namespace rEASYze
 
             // With Random_Image_Type the source picture's own extension is kept; otherwise the
             // configured Datei_Type is used.
-            string Image_Type = Einstellungen.Random_Image_Type ? Aktive_Image.Get_Image_Extansion() : Einstellungen.Datei_Type.ToString();
+            string Image_Type = Einstellungen.Random_Image_Type ? Aktive_Image.Get_Image_Extansion() : Einstellungen.Datei_Type;
             // An extension in an explicit path overrides both settings, so "out.png" is saved as
             // PNG.
             if (System.IO.Path.HasExtension(path))

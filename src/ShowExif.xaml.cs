@@ -65,12 +65,12 @@ namespace rEASYze
                 // denominator throws and ends in the reset.
                 Cam_Brennweite = (BitConverter.ToInt32(CamBrennweite.Value, 0) / BitConverter.ToInt32(CamBrennweite.Value, 4)).ToString() + "mm";
 
-                lbl_Cam_Name.Content = Cam_Corporate + " - " + Cam_Name.ToString();
-                lbl_Cam_Date.Content = Cam_Date.ToString();
-                lbl_Cam_Belichtung.Content = Cam_Belichtung.ToString();
-                lbl_Cam_Blende.Content = Cam_Blende.ToString();
-                lbl_Cam_Iso.Content = Cam_Iso.ToString();
-                lbl_Cam_Brennweite.Content = Cam_Brennweite.ToString();
+                lbl_Cam_Name.Content = Cam_Corporate + " - " + Cam_Name;
+                lbl_Cam_Date.Content = Cam_Date;
+                lbl_Cam_Belichtung.Content = Cam_Belichtung;
+                lbl_Cam_Blende.Content = Cam_Blende;
+                lbl_Cam_Iso.Content = Cam_Iso;
+                lbl_Cam_Brennweite.Content = Cam_Brennweite;
 
                 Bilddatei.Dispose();
                 CamCorporat = null;
