@@ -28,8 +28,6 @@ namespace rEASYze
         {
             InitializeComponent();
 
-            this.Preview_Image_List = new List<BitmapImage>();
-
             this.Preview_Image_List = prev_images;
 
             // With no images the window returns early: no hover handlers, owner, counter or arrow
